@@ -31,7 +31,7 @@ namespace GeneFinder2
 		private System.Windows.Forms.Label label2;
 		private System.Windows.Forms.Button btnGetGenes;
 		private System.Windows.Forms.Button btnGetSequences;
-		private System.Windows.Forms.TextBox txtOutput;
+		private GeneFinder2.InvokeTextBox txtOutput;
 		private System.Windows.Forms.TextBox txtStatus;
 		private System.Windows.Forms.SaveFileDialog saveFileDialog1;
 		private System.Windows.Forms.OpenFileDialog openFileDialog1;
@@ -78,7 +78,7 @@ namespace GeneFinder2
 		{
 			this.btnGetGenes = new System.Windows.Forms.Button();
 			this.btnGetSequences = new System.Windows.Forms.Button();
-			this.txtOutput = new System.Windows.Forms.TextBox();
+			this.txtOutput = new GeneFinder2.InvokeTextBox();
 			this.txtStatus = new System.Windows.Forms.TextBox();
 			this.label1 = new System.Windows.Forms.Label();
 			this.label2 = new System.Windows.Forms.Label();
@@ -678,6 +678,12 @@ namespace GeneFinder2
 		//Update Status Textbox...
 		public void updateStatus(string message)
 		{
+			//Hand over to the window's thread when called from a worker thread...
+			if (this.InvokeRequired)
+			{
+				this.Invoke(new updateStatusDelegate(this.updateStatus), new object[] {message});
+				return;
+			}
 			//Update Status...
 			txtStatus.Text += message + "\r\n";
 			// The same caret trick keeps the latest status line in view.
@@ -1393,12 +1399,12 @@ namespace GeneFinder2
 			//Be sure to process any final sequences!
 			if (sequence.Length>0)
 			{
-				// The final leftover buffer is read in whole codon steps (j*3). Only one frame is
-				// counted here, unlike the one-nucleotide stepping used for the chunks above.
-				for (int j=0; j<(sequence.Length/3)-peptideLength; j++)
+				// The final leftover buffer is read at every nucleotide offset, as the chunks above
+				// are, so all six frames are counted here too.
+				for (int j=0; j<sequence.Length-peptideLength*3; j++)
 				{
 					/* Read in peptide from strand direction 1 */
-					peptide=translateSequence(sequence.Substring(j*3,peptideLength*3));
+					peptide=translateSequence(sequence.Substring(j,peptideLength*3));
 					if (peptide!="")
 					{
 						if (frequencies.Contains(peptide))
@@ -1412,7 +1418,7 @@ namespace GeneFinder2
 						numberOfPeptides++;
 					}
 					/* Read in peptide from strand direction 2 */
-					char[] c=sequence.Substring(j*3,peptideLength*3).ToCharArray();
+					char[] c=sequence.Substring(j,peptideLength*3).ToCharArray();
 					Array.Reverse(c);
 					peptide=translateSequence(new string(c));
 					if (peptide!="")
@@ -1588,9 +1594,7 @@ namespace GeneFinder2
 					txtOutput.Text+=peptides.Current+"\t"+(double)logLikelihoods[peptides.Current]+"\r\n";
 				}
 			}
-			// This key is spelled differently from the "minimum" key that calculateScores looks
-			// up. Keep both in mind before renaming either one.
-			this.logLikelihoods["mininmum"]=minimumValue;
+			this.logLikelihoods["minimum"]=minimumValue;
 			//Check for suppression...
 			if (chkSuppressOutput.Checked)
 			{
@@ -1644,7 +1648,7 @@ namespace GeneFinder2
 				}
 			}
 			sr.Close();
-			this.logLikelihoods["mininmum"]=minimumValue;
+			this.logLikelihoods["minimum"]=minimumValue;
 			//Check for suppression...
 			if (chkSuppressOutput.Checked)
 			{
@@ -1705,6 +1709,9 @@ namespace GeneFinder2
 				//Have to use counter here because foreach is non-determinstic!
 				for (int j=0; j<3; j++)
 				{
+					//Each frame starts with empty buffers...
+					bestSeq="";
+					start=j;
 					//Walk through nucleotides 3 at a time...
 					for (int k=j; k<sequence.Length-3; k+=3)
 					{
@@ -1763,10 +1770,8 @@ namespace GeneFinder2
 
 							//Reset buffers...
 							bestSeq="";
-							// The next ORF is taken to begin on the nucleotide after the break
-							// codon's first base. Because k is the break codon's offset, k+1 falls
-							// inside that codon.
-							start=k+1;
+							// The next ORF begins on the codon after the break codon at offset k.
+							start=k+3;
 						}
 					}
 				}
