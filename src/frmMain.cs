@@ -834,6 +834,18 @@ namespace GeneFinder2
 			return translatedSequence;
 		}
 
+		//Complement each nucleotide in place, so a reversed strand reads as the opposite strand...
+		public void complementSequence(char[] sequence)
+		{
+			for (int i=0; i<sequence.Length; i++)
+			{
+				if ("ACGTUacgtu".IndexOf(sequence[i])>-1)
+				{
+					sequence[i]="TGCAAtgcaa"["ACGTUacgtu".IndexOf(sequence[i])];
+				}
+			}
+		}
+
 		//Stats for cumulative normal distribution curve...
 		public double CumulativeNormalDistribution(double X)
 		{
@@ -902,9 +914,9 @@ namespace GeneFinder2
 			//And output each gene...
 			for (int i = 0; i < mc.Count; ++i)
 			{
-				// Add throws on a gene UID that appears twice in the page. Group 1 is the UID and
-				// group 2 is the symbol.
-				genes.Add(((Capture)mc[i].Groups[1]).ToString(),((Capture)mc[i].Groups[2]).ToString());
+				// A gene UID that appears twice in the page keeps its last symbol. Group 1 is the
+				// UID and group 2 is the symbol.
+				genes[((Capture)mc[i].Groups[1]).ToString()]=((Capture)mc[i].Groups[2]).ToString();
 				output+=((Capture)mc[i].Groups[1]).ToString()+"\t"+((Capture)mc[i].Groups[2]).ToString()+"\r\n";
 			}
 			txtOutput.Text=output;
@@ -1136,7 +1148,7 @@ namespace GeneFinder2
 						//Strip out invalid sequences...
 						sequence=Regex.Replace(sequence,"[^ACDEFGHIKLMNPQRSTVWY]","");
 						//Read in all peptides...
-						for (int i=0; i<sequence.Length-peptideLength; i++)
+						for (int i=0; i<=sequence.Length-peptideLength; i++)
 						{
 							if (frequencies.Contains(sequence.Substring(i,peptideLength)))
 							{
@@ -1170,7 +1182,7 @@ namespace GeneFinder2
 			{
 				//Strip out invalid sequences...
 				sequence=Regex.Replace(sequence,"[^ACDEFGHIKLMNPQRSTVWY]","");
-				for (int i=0; i<sequence.Length-peptideLength; i++)
+				for (int i=0; i<=sequence.Length-peptideLength; i++)
 				{
 					if (frequencies.Contains(sequence.Substring(i,peptideLength)))
 					{
@@ -1335,7 +1347,7 @@ namespace GeneFinder2
 					if (sequence.Length>0)
 					{
 						//Read in all peptides...
-						for (int i=0; i<sequence.Length-peptideLength*3; i++)
+						for (int i=0; i<=sequence.Length-peptideLength*3; i++)
 						{
 							/* Read in peptide from strand direction 1 */
 							peptide=translateSequence(sequence.Substring(i,peptideLength*3));
@@ -1358,6 +1370,7 @@ namespace GeneFinder2
 							/* Read in peptide from strand direction 2 */
 							char[] c=sequence.Substring(i,peptideLength*3).ToCharArray();
 							Array.Reverse(c);
+							this.complementSequence(c);
 							peptide=translateSequence(new string(c));
 							if (peptide!="")
 							{
@@ -1374,12 +1387,12 @@ namespace GeneFinder2
 						}
 					}
 					//Reset for new sequence;
-					if (sequence.Length>100000)
+					if (!textBuffer.StartsWith(">"))
 					{
-						// Keeping the last peptideLength*3 nucleotides lets the next chunk
+						// Keeping the last peptideLength*3-1 nucleotides lets the next chunk
 						// continue where this chunk's windows stopped. Example: with length 2, the
-						// last 6 nucleotides are carried over.
-						sequence=sequence.Substring(sequence.Length-peptideLength*3);
+						// last 5 nucleotides are carried over, followed by the line just read.
+						sequence=sequence.Substring(sequence.Length-(peptideLength*3-1))+textBuffer.Trim();
 						partSequenceCounter+=1;
 						statusPacket("  100,000 nucleotides processed ("+partSequenceCounter+").");
 					}
@@ -1401,7 +1414,7 @@ namespace GeneFinder2
 			{
 				// The final leftover buffer is read at every nucleotide offset, as the chunks above
 				// are, so all six frames are counted here too.
-				for (int j=0; j<sequence.Length-peptideLength*3; j++)
+				for (int j=0; j<=sequence.Length-peptideLength*3; j++)
 				{
 					/* Read in peptide from strand direction 1 */
 					peptide=translateSequence(sequence.Substring(j,peptideLength*3));
@@ -1420,6 +1433,7 @@ namespace GeneFinder2
 					/* Read in peptide from strand direction 2 */
 					char[] c=sequence.Substring(j,peptideLength*3).ToCharArray();
 					Array.Reverse(c);
+					this.complementSequence(c);
 					peptide=translateSequence(new string(c));
 					if (peptide!="")
 					{
@@ -1713,7 +1727,7 @@ namespace GeneFinder2
 					bestSeq="";
 					start=j;
 					//Walk through nucleotides 3 at a time...
-					for (int k=j; k<sequence.Length-3; k+=3)
+					for (int k=j; k<=sequence.Length-3; k+=3)
 					{
 						// Any codon that does not translate ends the current ORF, whether it is a
 						// stop or an unknown base. ORFs are therefore not required to begin with
@@ -1732,7 +1746,7 @@ namespace GeneFinder2
 								//Output the ORF...
 								orfCounter+=1;
 								// start and end are nucleotide offsets within the current strand
-								// string. On the second pass they index the reversed string, not
+								// string. On the second pass they index the reverse complement, not
 								// the original one.
 								end=k-3;
 								if (chkSuppressOutput.Checked)
@@ -1777,9 +1791,10 @@ namespace GeneFinder2
 				}
 				//For the opposite strand!
 				char[] a=sequence.ToCharArray();
-				// The second strand is the character-reversed sequence, with no complement. The
-				// outer loop runs the same three-frame walk over it.
+				// The second strand is the reverse complement of the sequence. The outer loop runs
+				// the same three-frame walk over it.
 				Array.Reverse(a);
+				this.complementSequence(a);
 				sequence = new string(a);
 				//Repeat the translation frames from above...
 				//Rinse and repeat as necessary...
@@ -1821,9 +1836,9 @@ namespace GeneFinder2
 					{
 						sequence=Regex.Replace(sequence,"[^ACDEFGHIKLMNPQRSTVWY]","");
 						score=0;
-						// The scoring windows follow the same Length - peptideLength bound used in
-						// training, so both count windows the same way.
-						for (int i=0; i<sequence.Length-peptideLength; i++)
+						// The scoring windows follow the same bound used in training, through the last
+						// full window, so both count windows the same way.
+						for (int i=0; i<=sequence.Length-peptideLength; i++)
 						{
 							try
 							{
@@ -1895,7 +1910,7 @@ namespace GeneFinder2
 			{
 				sequence=Regex.Replace(sequence,"[^ACDEFGHIKLMNPQRSTVWY]","");
 				score=0;
-				for (int i=0; i<sequence.Length-peptideLength; i++)
+				for (int i=0; i<=sequence.Length-peptideLength; i++)
 				{
 					try
 					{

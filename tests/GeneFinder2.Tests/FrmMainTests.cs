@@ -138,10 +138,10 @@ namespace GeneFinder2.Tests
 		public void TrainPositives_CountsWindowsOfEveryRecord()
 		{
 			this.form.trainPositives(this.write("p.fas", ">a\nACDA\n>b\nAC\nD\n"), 2);
-			Assert.StartsWith("3\t2\r\n", this.output);
-			Assert.Equal(2.0 / 3, this.form.positiveFrequencies["AC"]);
-			Assert.Equal(1.0 / 3, this.form.positiveFrequencies["minimum"]);
-			Assert.EndsWith("Done: 2 sequences, 3 amino acids.\r\n", this.status);
+			Assert.StartsWith("5\t2\r\n", this.output);
+			Assert.Equal(2.0 / 5, this.form.positiveFrequencies["AC"]);
+			Assert.Equal(1.0 / 5, this.form.positiveFrequencies["minimum"]);
+			Assert.EndsWith("Done: 2 sequences, 5 amino acids.\r\n", this.status);
 		}
 
 		[Fact]
@@ -158,17 +158,19 @@ namespace GeneFinder2.Tests
 		public void TrainNegatives_LastRecordCountsAllSixFramesLikeTheOthers()
 		{
 			this.form.trainNegatives(this.write("n1.fas", ">a\nATGGCCAAA\n"), 2);
-			Assert.EndsWith("Done: 1 sequences, 6 nucleotides.\r\n", this.status);
+			Assert.EndsWith("Done: 1 sequences, 8 nucleotides.\r\n", this.status);
 			Hashtable alone = this.form.negativeFrequencies;
 
 			this.form.trainNegatives(this.write("n2.fas", ">a\nATGGCCAAA\n>b\nACG\n"), 2);
-			Assert.EndsWith("Done: 2 sequences, 6 nucleotides.\r\n", this.status);
+			Assert.EndsWith("Done: 2 sequences, 8 nucleotides.\r\n", this.status);
 			Assert.Equal(alone.Count, this.form.negativeFrequencies.Count);
 			foreach (DictionaryEntry entry in alone)
 			{
 				Assert.Equal(entry.Value, this.form.negativeFrequencies[entry.Key]);
 			}
-			Assert.Equal(1.0 / 6, alone["MA"]);
+			Assert.Equal(1.0 / 8, alone["MA"]);
+			//The opposite strand of ATGGCC reads GGCCAT...
+			Assert.Equal(1.0 / 8, alone["GH"]);
 		}
 
 		[Fact]
@@ -243,9 +245,9 @@ namespace GeneFinder2.Tests
 		public void CalculateScores_PeptideMissingFromLoadedTableScoresTheSmallestValue()
 		{
 			this.form.loadLogLikelihoods(this.write("ll.txt", "2\nAC\t0.5\nCD\t-0.25\nDE\t1.5\n"));
-			this.form.calculateScores(this.write("s.fas", ">p1\nACDEWW\n>p2\nACDE\n"), 2);
-			//p1: 0.5-0.25+1.5-0.25 (EW) over 6; p2: 0.5-0.25 over 4...
-			Assert.Equal(">p1\t6\t0.25\t High\r\n>p2\t4\t0.0625\t Low\r\n", this.output);
+			this.form.calculateScores(this.write("s.fas", ">p1\nACDEW\n>p2\nACDE\n"), 2);
+			//p1: 0.5-0.25+1.5-0.25 (EW) over 5; p2: 0.5-0.25+1.5 over 4...
+			Assert.Equal(">p1\t5\t0.3\t High\r\n>p2\t4\t0.4375\t Very High\r\n", this.output);
 			Assert.EndsWith("Done.\r\n", this.status);
 		}
 
@@ -253,9 +255,9 @@ namespace GeneFinder2.Tests
 		public void FindORFs_ReportsStartAfterTheStopCodonAndEndAtTheLastCodon_InEveryFrame()
 		{
 			//Frame 0: AAA, TGA stop at 3, GGG x5 at 6..18, TAA stop at 21...
-			this.form.findORFs(this.write("orf.fas", ">s\nAAATGAGGGGGGGGGGGGGGGTAAAAAAAA\n"), 3);
-			//...and on the reversed strand, frame 2 begins afresh at offset 2.
-			Assert.Equal(">ORF1 Length: 5 Strand: 0 Start: 6 End: 18\r\nGGGGG\r\n>ORF2 Length: 8 Strand: 1 Start: 2 End: 23\r\nKKWGGGGE\r\n", this.output);
+			this.form.findORFs(this.write("orf.fas", ">s\nAAATGAGGGGGGGGGGGGGGGTAATTATCCTCGTGATCT\n"), 3);
+			//...and the reverse complement, AGA TCA CGA GGA TAA..., begins afresh at offset 0.
+			Assert.Equal(">ORF1 Length: 5 Strand: 0 Start: 6 End: 18\r\nGGGGG\r\n>ORF2 Length: 4 Strand: 1 Start: 0 End: 9\r\nRSRG\r\n", this.output);
 			Assert.Contains("Done. ", this.status);
 		}
 
@@ -357,7 +359,8 @@ namespace GeneFinder2.Tests
 			{
 				this.stopStandIn(standIn);
 			}
-			Assert.Equal("900001\tGFA1\r\n900002\tGFB2\r\n900004\tGFD4\r\n900005\tGFE5\r\n", this.output);
+			//GFB2 stands at two places in the range...
+			Assert.Equal("900001\tGFA1\r\n900002\tGFB2\r\n900002\tGFB2\r\n900004\tGFD4\r\n900005\tGFE5\r\n", this.output);
 			Assert.EndsWith("Finished Outputting Data.\r\n", this.status);
 		}
 
