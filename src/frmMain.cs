@@ -837,11 +837,13 @@ namespace GeneFinder2
 		//Complement each nucleotide in place, so a reversed strand reads as the opposite strand...
 		public void complementSequence(char[] sequence)
 		{
+			int n;
 			for (int i=0; i<sequence.Length; i++)
 			{
-				if ("ACGTUacgtu".IndexOf(sequence[i])>-1)
+				n="ACGTUacgtu".IndexOf(sequence[i]);
+				if (n>-1)
 				{
-					sequence[i]="TGCAAtgcaa"["ACGTUacgtu".IndexOf(sequence[i])];
+					sequence[i]="TGCAAtgcaa"[n];
 				}
 			}
 		}
