@@ -401,8 +401,8 @@ namespace GeneFinder2
 			parameters["minORFLength"]=100;
 			// The mean and standard deviation are the score distribution that calculateScores uses
 			// to turn a score into a probability.
-			parameters["meanExonScore"]=(double)0.1435;
-			parameters["standardDeviationExonScore"]=(double)0.1755;
+			parameters["meanExonScore"]=0.1435;
+			parameters["standardDeviationExonScore"]=0.1755;
 
 			generateCodonHashtable();
 
@@ -918,8 +918,8 @@ namespace GeneFinder2
 			{
 				// A gene UID that appears twice in the page keeps its last symbol. Group 1 is the
 				// UID and group 2 is the symbol.
-				genes[((Capture)mc[i].Groups[1]).ToString()]=((Capture)mc[i].Groups[2]).ToString();
-				output+=((Capture)mc[i].Groups[1]).ToString()+"\t"+((Capture)mc[i].Groups[2]).ToString()+"\r\n";
+				genes[mc[i].Groups[1].ToString()]=mc[i].Groups[2].ToString();
+				output+=mc[i].Groups[1].ToString()+"\t"+mc[i].Groups[2].ToString()+"\r\n";
 			}
 			txtOutput.Text=output;
 			statusPacket("Finished Outputting Data.");		
@@ -1077,7 +1077,7 @@ namespace GeneFinder2
 						//Counter
 						x++;
 						//Calculate aminos given nucleotide...
-						y=(int)System.Math.Round(float.Parse(((Capture)((Match)exonIterator.Current).Groups[1]).ToString())/3.0);
+						y=(int)System.Math.Round(float.Parse(((Match)exonIterator.Current).Groups[1].ToString())/3.0);
 						try
 						{
 							//Normal processing...
@@ -1282,7 +1282,7 @@ namespace GeneFinder2
 			{
 				txtOutput.Text=numberOfPeptides+"\t"+peptideLength+"\r\n";
 			}
-			double minValue=(double)100;
+			double minValue=100;
 			while (sr.Peek()>-1)
 			{
 				textBuffer=sr.ReadLine();
@@ -1522,7 +1522,7 @@ namespace GeneFinder2
 			{
 				txtOutput.Text=numberOfPeptides+"\t"+peptideLength+"\r\n";
 			}
-			double minimumValue=(double)100;
+			double minimumValue=100;
 			while (sr.Peek()>-1)
 			{
 				textBuffer=sr.ReadLine();
@@ -1643,7 +1643,7 @@ namespace GeneFinder2
 			{
 				txtOutput.Text=peptideLength+"\r\n";
 			}
-			double minimumValue=(double)100;
+			double minimumValue=100;
 			while (sr.Peek()>-1)
 			{
 				textBuffer=sr.ReadLine();
