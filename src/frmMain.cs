@@ -1715,8 +1715,7 @@ namespace GeneFinder2
 			//First, translate the nucleotide chain into aminos...
 			//Test every nucleotide as a start/stop...
 			string bigString=bestSeq="";
-			int orfCounter=0, x, start=0, end=0, minLength;
-			minLength=minORFLength;
+			int orfCounter=0, x, start=0, end=0;
 
 			//Go for each strand direction...
 			for (int i=0; i<2; i++)
@@ -1743,7 +1742,7 @@ namespace GeneFinder2
 						{
 							//String can't be extended!
 							//Check if this ORF is long enough...
-							if (bestSeq.Length>minLength)
+							if (bestSeq.Length>minORFLength)
 							{
 								//Output the ORF...
 								orfCounter+=1;
