@@ -1011,8 +1011,8 @@ namespace GeneFinder2
 
 			IEnumerator exonIterator;
 
-			int x=0,y,a=0,failcounterBefore, failCounterNoExon, goodCounter;
-			failcounterBefore=0;
+			int exonNumber=0,exonLength,proteinOffset=0,failCounterTimedOut, failCounterNoExon, goodCounter;
+			failCounterTimedOut=0;
 			failCounterNoExon=0;
 			goodCounter=0;
 			
@@ -1030,7 +1030,7 @@ namespace GeneFinder2
 				{	wrs=wrq.GetResponse();	}
 				catch (WebException)
 				{
-					failcounterBefore++;
+					failCounterTimedOut++;
 					statusPacket("  Timed Out: "+geneSymbol+" ("+geneUID+")");
 					continue;
 				}
@@ -1054,7 +1054,7 @@ namespace GeneFinder2
 					{	wrs=wrq.GetResponse();	}
 					catch (WebException)
 					{
-						failcounterBefore++;
+						failCounterTimedOut++;
 						statusPacket("Timed Out: "+geneSymbol+" ("+geneUID+")");
 						continue;
 					}
@@ -1069,32 +1069,32 @@ namespace GeneFinder2
 
 					//Loop through regex matches...
 					exonIterator=mc.GetEnumerator();
-					x=0;
-					a=0;
+					exonNumber=0;
+					proteinOffset=0;
 
 					while(exonIterator.MoveNext())
 					{
 						//Counter
-						x++;
+						exonNumber++;
 						//Calculate aminos given nucleotide...
-						y=(int)System.Math.Round(float.Parse(((Match)exonIterator.Current).Groups[1].ToString())/3.0);
+						exonLength=(int)System.Math.Round(float.Parse(((Match)exonIterator.Current).Groups[1].ToString())/3.0);
 						try
 						{
 							//Normal processing...
-							exons=proteinSequence.Substring(a,y) + "\r\n";
-							bigString+=">"+geneUID+"|"+geneSymbol+" Exon "+x+"\r\n";
+							exons=proteinSequence.Substring(proteinOffset,exonLength) + "\r\n";
+							bigString+=">"+geneUID+"|"+geneSymbol+" Exon "+exonNumber+"\r\n";
 							bigString+=exons;
-							a+=y;
+							proteinOffset+=exonLength;
 						}
 						catch (Exception)
 						{
 							//Remaining Amino Acids...
-							if (a<proteinSequence.Length)
+							if (proteinOffset<proteinSequence.Length)
 							{
-								exons=proteinSequence.Substring(a) + "\r\n";
-								bigString+=">"+geneUID+"|"+geneSymbol+" Exon "+x+"\r\n";
+								exons=proteinSequence.Substring(proteinOffset) + "\r\n";
+								bigString+=">"+geneUID+"|"+geneSymbol+" Exon "+exonNumber+"\r\n";
 								bigString+=exons;
-								a=proteinSequence.Length;
+								proteinOffset=proteinSequence.Length;
 							}
 							break;
 						}
@@ -1113,7 +1113,7 @@ namespace GeneFinder2
 			}
 			txtOutput.Text=bigString;
 			statusPacket("Finished downloading "+goodCounter+" protein sequences");
-			statusPacket("Timed Out: "+failcounterBefore+" No sequence: "+failCounterNoExon);
+			statusPacket("Timed Out: "+failCounterTimedOut+" No sequence: "+failCounterNoExon);
 		}
 
 		//Train the program on positive data...
