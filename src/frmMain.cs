@@ -1681,7 +1681,7 @@ namespace GeneFinder2
 			StreamReader sr=new StreamReader(inputPath);
 			string textBuffer="";
 			string sequence="";
-			string bestSeq="";
+			string orfSequence="";
 			textBuffer=sr.ReadLine();
 			// The first line is kept as sequence only when it is not a FASTA header. This lets a
 			// headerless file work too.
@@ -1714,7 +1714,7 @@ namespace GeneFinder2
 			txtOutput.Text="";
 			//First, translate the nucleotide chain into aminos...
 			//Test every nucleotide as a start/stop...
-			string bigString=bestSeq="";
+			string bigString=orfSequence="";
 			int orfCounter=0, x, start=0, end=0;
 
 			//Go for each strand direction...
@@ -1725,7 +1725,7 @@ namespace GeneFinder2
 				for (int j=0; j<3; j++)
 				{
 					//Each frame starts with empty buffers...
-					bestSeq="";
+					orfSequence="";
 					start=j;
 					//Walk through nucleotides 3 at a time...
 					for (int k=j; k<=sequence.Length-3; k+=3)
@@ -1736,13 +1736,13 @@ namespace GeneFinder2
 						if (translateSequence(sequence.Substring(k,3))!="")
 						{
 							//Extend the buffer...
-							bestSeq+=translateSequence(sequence.Substring(k,3));
+							orfSequence+=translateSequence(sequence.Substring(k,3));
 						}
 						else
 						{
 							//String can't be extended!
 							//Check if this ORF is long enough...
-							if (bestSeq.Length>minORFLength)
+							if (orfSequence.Length>minORFLength)
 							{
 								//Output the ORF...
 								orfCounter+=1;
@@ -1752,39 +1752,39 @@ namespace GeneFinder2
 								end=k-3;
 								if (chkSuppressOutput.Checked)
 								{
-									bigString+=">ORF"+orfCounter+" Length: "+bestSeq.Length+" Strand: "+i+" Start: "+start+" End: "+end+"\r\n";
+									bigString+=">ORF"+orfCounter+" Length: "+orfSequence.Length+" Strand: "+i+" Start: "+start+" End: "+end+"\r\n";
 								}
 								else
 								{
-									txtOutput.Text+=">ORF"+orfCounter+" Length: "+bestSeq.Length+" Strand: "+i+" Start: "+start+" End: "+end+"\r\n";
+									txtOutput.Text+=">ORF"+orfCounter+" Length: "+orfSequence.Length+" Strand: "+i+" Start: "+start+" End: "+end+"\r\n";
 								}
 								// Sequence lines are wrapped at 60 residues. Example: 130 aa give
 								// two full lines and then a line of 10. A length that is an exact
 								// multiple of 60 ends with an empty line.
-								for (x=0; x<bestSeq.Length/60; x++)
+								for (x=0; x<orfSequence.Length/60; x++)
 								{
 									if (chkSuppressOutput.Checked)
 									{
-										bigString+=bestSeq.Substring((x*60),60)+"\r\n";
+										bigString+=orfSequence.Substring((x*60),60)+"\r\n";
 									}
 									else
 									{
-										txtOutput.Text+=bestSeq.Substring((x*60),60)+"\r\n";
+										txtOutput.Text+=orfSequence.Substring((x*60),60)+"\r\n";
 									}
 								}
 								if (chkSuppressOutput.Checked)
 								{
-									bigString+=bestSeq.Substring(((bestSeq.Length/60)*60))+"\r\n";
+									bigString+=orfSequence.Substring(((orfSequence.Length/60)*60))+"\r\n";
 								}
 								else
 								{
-									txtOutput.Text+=bestSeq.Substring(((bestSeq.Length/60)*60))+"\r\n";
+									txtOutput.Text+=orfSequence.Substring(((orfSequence.Length/60)*60))+"\r\n";
 								}
-								statusPacket("  ORF #"+orfCounter+" Length: "+bestSeq.Length);
+								statusPacket("  ORF #"+orfCounter+" Length: "+orfSequence.Length);
 							}
 
 							//Reset buffers...
-							bestSeq="";
+							orfSequence="";
 							// The next ORF begins on the codon after the break codon at offset k.
 							start=k+3;
 						}
